@@ -134,24 +134,28 @@ public class ManagerBatalla : MonoBehaviour
         yield return www;
 
         GetComponent<AudioSource>().clip = www.audioClip;
+        GetComponent<AudioSource>().Play();
         yield return new WaitForSeconds(www.audioClip.length);
 
         WWW www2 = new WWW("http://freestyle-battles.example/FreestyleRap/" + record2);
         yield return www2;
 
         GetComponent<AudioSource>().clip = www2.audioClip;
+        GetComponent<AudioSource>().Play();
         yield return new WaitForSeconds(www2.audioClip.length);
 
         WWW www3 = new WWW("http://freestyle-battles.example/FreestyleRap/" + record3);
         yield return www3;
 
         GetComponent<AudioSource>().clip = www3.audioClip;
+        GetComponent<AudioSource>().Play();
         yield return new WaitForSeconds(www3.audioClip.length);
 
         WWW www4 = new WWW("http://freestyle-battles.example/FreestyleRap/" + record4);
         yield return www4;
 
         GetComponent<AudioSource>().clip = www4.audioClip;
+        GetComponent<AudioSource>().Play();
         yield return new WaitForSeconds(www4.audioClip.length);
     }
 
@@ -163,7 +167,6 @@ public class ManagerBatalla : MonoBehaviour
     public IEnumerator ContinuarBatallaCorroutine(int beatIndex,int numTurno, string record1, string record2, string record3, string record4,string nombreCliente,string nombreServer)
     {
 
-        batallaPanel.gameObject.SetActive(true);
         Batallador1.text = nombreCliente;
         Batallador2.text = nombreServer;
 
@@ -173,6 +176,7 @@ public class ManagerBatalla : MonoBehaviour
             www = new WWW("http://freestyle-battles.example/FreestyleRap/" + record1);
             yield return www;
             GetComponent<AudioSource>().clip = www.audioClip;
+            GetComponent<AudioSource>().Play();
             yield return new WaitForSeconds(www.audioClip.length);
         }
         if (record2 != string.Empty)
@@ -180,6 +184,7 @@ public class ManagerBatalla : MonoBehaviour
             www = new WWW("http://freestyle-battles.example/FreestyleRap/" + record2);
             yield return www;
             GetComponent<AudioSource>().clip = www.audioClip;
+            GetComponent<AudioSource>().Play();
             yield return new WaitForSeconds(www.audioClip.length);
         }
         if (record3 != string.Empty)
@@ -187,6 +192,7 @@ public class ManagerBatalla : MonoBehaviour
             www = new WWW("http://freestyle-battles.example/FreestyleRap/" + record3);
             yield return www;
             GetComponent<AudioSource>().clip = www.audioClip;
+            GetComponent<AudioSource>().Play();
             yield return new WaitForSeconds(www.audioClip.length);
         }
         if (record4 != string.Empty)
@@ -194,16 +200,19 @@ public class ManagerBatalla : MonoBehaviour
             www = new WWW("http://freestyle-battles.example/FreestyleRap/" + record4);
             yield return www;
             GetComponent<AudioSource>().clip = www.audioClip;
+            GetComponent<AudioSource>().Play();
             yield return new WaitForSeconds(www.audioClip.length);
         }
         GameObject nextBeat = GetComponent<Manager>().BeatsButtons[beatIndex];
         GetComponent<Manager>().SelectBeat(nextBeat, PlayPauseButton);
+        batallaPanel.gameObject.SetActive(true);
         GetComponent<Manager>().StyleName.text = "Batalla";
         GetComponent<Manager>().TurnoReplicaStyle = true;
         GetComponent<Manager>().tiempoEntreGritos = nextBeat.GetComponent<AudioSource>().clip.length / 4;
         GetComponent<Manager>().CurrentGrito = numTurno+1;
         GetComponent<Manager>().tiempoBatallaReal = 2 + (nextBeat.GetComponent<AudioSource>().clip.length / 4);
-        nextBeat.GetComponent<AudioSource>().clip = GetComponent<Manager>().VocesPresentador[1];
+        GetComponent<AudioSource>().clip = GetComponent<Manager>().VocesPresentador[1];
+        GetComponent<AudioSource>().Play();
         nextBeat.GetComponent<AudioSource>().time =  GetComponent<Manager>().tiempoEntreGritos*numTurno;
         nextBeat.GetComponent<AudioSource>().Play();
     }
