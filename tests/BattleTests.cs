@@ -119,6 +119,9 @@ public class BattleTests : SceneTest
 
         ManagerBatalla batalla = Find<ManagerBatalla>();
         batalla.StartCoroutine(batalla.TerminarBatalla(1));
+        Do("escape", "click MisBatallas", "wait 0.1");
+        Assert.Contains("Titulo: Finalizada:jugador1 vs jugador2\n", Show());
+        Assert.Equal(Color.red, MyBattle().GetComponent<UISprite>().color);
         Do("escape", "click UltimasBatallas", "wait 0.1");
         Assert.DoesNotContain("Titulo", Show());
         Do("escape", "click TopBatallas", "wait 0.1", "click 1");
