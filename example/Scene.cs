@@ -178,9 +178,13 @@ public class Scene
                 {
                     return "Nothing to click: " + rest + "\n";
                 }
-                if (target.GetComponent<UIButton>().enabled)
+                if (target.GetComponent<UIButton>().enabled && clicks.ContainsKey(target))
                 {
-                    if (clicks.ContainsKey(target)) clicks[target](); else target.SendMessage("OnClick");
+                    clicks[target]();
+                }
+                else if (target.GetComponent<UIButton>().enabled)
+                {
+                    target.SendMessage("OnClick");
                 }
                 break;
             case "type":
