@@ -178,13 +178,16 @@ public class Scene
                 {
                     return "Nothing to click: " + rest + "\n";
                 }
-                if (target.GetComponent<UIButton>().enabled && clicks.ContainsKey(target))
+                if (target.GetComponent<UIButton>().enabled)
                 {
-                    clicks[target]();
-                }
-                else if (target.GetComponent<UIButton>().enabled)
-                {
-                    target.SendMessage("OnClick");
+                    if (clicks.TryGetValue(target, out Action click))
+                    {
+                        click();
+                    }
+                    else
+                    {
+                        target.SendMessage("OnClick");
+                    }
                 }
                 break;
             case "type":

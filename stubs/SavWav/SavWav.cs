@@ -9,8 +9,7 @@ public static class SavWav
     // Drops the sample frames at the start and end whose magnitude is not above min.
     public static AudioClip TrimSilence(AudioClip clip, float min)
     {
-        float[] samples = new float[clip.samples * clip.channels];
-        clip.GetData(samples, 0);
+        float[] samples = Samples(clip);
         int start = 0, end = samples.Length;
         while (start < end && Math.Abs(samples[start]) <= min)
         {
@@ -44,10 +43,16 @@ public static class SavWav
         return Convert.ToBase64String(Wav(clip));
     }
 
-    static byte[] Wav(AudioClip clip)
+    static float[] Samples(AudioClip clip)
     {
         float[] samples = new float[clip.samples * clip.channels];
         clip.GetData(samples, 0);
+        return samples;
+    }
+
+    static byte[] Wav(AudioClip clip)
+    {
+        float[] samples = Samples(clip);
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);
         writer.Write(Encoding.ASCII.GetBytes("RIFF"));
