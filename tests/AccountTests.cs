@@ -10,12 +10,6 @@ public class AccountTests : SceneTest
         StartServer();
     }
 
-    string Register(string user, string password, string confirm, string email)
-    {
-        return Do("type UsuarioRegistro " + user, "type ClaveRegistro " + password, "type ConfirmarClave " + confirm,
-            "type Email " + email, "click Registrar", "wait 0.1", "show");
-    }
-
     [Fact]
     public void Register_alerts_on_each_bad_field_then_creates_the_account_once()
     {

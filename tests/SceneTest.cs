@@ -58,6 +58,13 @@ public abstract class SceneTest : IDisposable
         Environment.SetEnvironmentVariable("RAP_SERVER_URL", "http://127.0.0.1:" + port);
     }
 
+    // Fills the register panel and sends it; returns what is shown then.
+    protected string Register(string user, string password, string confirm, string email)
+    {
+        return Do("type UsuarioRegistro " + user, "type ClaveRegistro " + password, "type ConfirmarClave " + confirm,
+            "type Email " + email, "click Registrar", "wait 0.1", "show");
+    }
+
     // Starts the app again and logs in, registering the account first when asked.
     protected void Enter(string user, bool register = false)
     {
@@ -65,8 +72,9 @@ public abstract class SceneTest : IDisposable
         Do("click Options");
         if (register)
         {
-            Do("click Registro", "type UsuarioRegistro " + user, "type ClaveRegistro secreto", "type ConfirmarClave secreto",
-                "type Email " + user + "@correo.com", "click Registrar", "wait 0.1", "click AceptarAlertaRegistro");
+            Do("click Registro");
+            Register(user, "secreto", "secreto", user + "@correo.com");
+            Do("click AceptarAlertaRegistro");
         }
         else
         {
