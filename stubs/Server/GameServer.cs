@@ -119,7 +119,7 @@ public class GameServer
             case "getMisBatallas.php":
                 return Filas(batallas.Where(b => b.creador == nombre || b.oponente == nombre).Select(Fila));
             case "getBatalla.php":
-                return Filas(new[] { batalla }.Where(b => b != null).Select(Fila));
+                return batalla == null ? "" : Fila(batalla) + "~";
             case "getTopBatallas.php":
                 return Filas(batallas.Where(b => b.estado == 3).Select(b => b.id + " " + b.creador + " " + b.oponente));
             case "getUltimasBatallas.php":
