@@ -26,7 +26,7 @@ public class AppTests : SceneTest
     [Fact]
     public void A_chosen_beat_plays_with_its_time_and_progress_and_play_pause_pauses_it()
     {
-        Do("click Beat2", "wait 2");
+        Do("click Beat2", "wait 2.5");
         Assert.Contains("BeatName: Beat2\n", Show());
         Assert.Contains("BeatTime: 00:02 / 03:00\nBeatProgress: 0.01\n", Show());
         Do("click PlayPause", "wait 5");

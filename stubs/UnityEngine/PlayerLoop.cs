@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (float end = Time.time + seconds; Time.time < end && !quit;)
+            for (int frames = (int)Math.Ceiling(seconds / step - 0.001f); frames > 0 && !quit; frames--)
             {
                 Frame();
             }
