@@ -142,7 +142,10 @@ public class Login : MonoBehaviour
 		string usuario = usuarioLabel.value;
 		string password = passwordLabel.value;
 		
-		WWW www = new WWW("http://game-server.example/FreestyleRap/getAccounts.php");
+		WWWForm form = new WWWForm();
+		form.AddField("usuario", usuario.ToLower());
+		form.AddField("password", password.ToLower());
+		WWW www = new WWW("http://game-server.example/FreestyleRap/getAccounts.php", form);
 		yield return www;
 		
 		string[] result = www.text.Split('~');
@@ -157,7 +160,7 @@ public class Login : MonoBehaviour
 		}
 		if(puedeConectar)
 		{
-			StartCoroutine(LoadCharacterInfo(usuario));
+			StartCoroutine(LoadCharacterInfo(usuario, password));
 		}else
 		{
 			Alertar("El usuario y la clave no coinciden",AlertLogin);
@@ -170,15 +173,22 @@ public class Login : MonoBehaviour
 		string usuario = usuarioLabelReg.value;
 		string password = passwordLabelReg.value;
 		string email = emailReg.value;
-		WWW www = new WWW("http://game-server.example/FreestyleRap/Register.php?usuario="+WWW.EscapeURL(usuario.ToLower())+"&password="+WWW.EscapeURL(password.ToLower())+"&email="+WWW.EscapeURL(email));
+		WWWForm form = new WWWForm();
+		form.AddField("usuario", usuario.ToLower());
+		form.AddField("password", password.ToLower());
+		form.AddField("email", email);
+		WWW www = new WWW("http://game-server.example/FreestyleRap/Register.php", form);
 		yield return www;
 
 		Alertar(www.text,AlertRegister);
 	}
 
-	public IEnumerator LoadCharacterInfo(string usuario)
+	public IEnumerator LoadCharacterInfo(string usuario, string password)
 	{
-		WWW www = new WWW("http://game-server.example/FreestyleRap/getCharacter.php?usuario="+WWW.EscapeURL(usuario.ToLower()));
+		WWWForm form = new WWWForm();
+		form.AddField("usuario", usuario.ToLower());
+		form.AddField("password", password.ToLower());
+		WWW www = new WWW("http://game-server.example/FreestyleRap/getCharacter.php", form);
 		yield return www;
 
 		if(www.text != string.Empty)

@@ -47,6 +47,9 @@ public class AccountTests : SceneTest
         Assert.Equal(new[] { true, false, true, true, true, true }, options.Botones.Select(b => b.GetComponent<UIButton>().enabled));
         Assert.Equal(Color.white, options.Botones[5].GetComponent<UIButton>().defaultColor);
         Assert.Equal("jugador1", Player.nombre);
+        // The server checks the password: asked with none, it gives no account and no player.
+        Assert.Equal("", new WWW("http://game-server.example/FreestyleRap/getAccounts.php").text);
+        Assert.Equal("", new WWW("http://game-server.example/FreestyleRap/getCharacter.php?usuario=jugador1").text);
 
         Enter("otro_jugador");
         Assert.Contains("AlertLoginLabel: El usuario y la clave no coinciden\n", Show());

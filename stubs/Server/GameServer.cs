@@ -77,7 +77,7 @@ public class GameServer
         switch (page)
         {
             case "getAccounts.php":
-                return string.Concat(cuentas.Select(c => c.Key + " " + c.Value.password + "~"));
+                return string.Concat(cuentas.Where(c => c.Key == f["usuario"] && c.Value.password == f["password"]).Select(c => c.Key + " " + c.Value.password + "~"));
             case "Register.php":
                 if (cuentas.ContainsKey(f["usuario"]))
                 {
@@ -87,7 +87,7 @@ public class GameServer
                 return "Cuenta creada!";
             case "getCharacter.php":
                 Cuenta cuenta = cuentas.GetValueOrDefault(f["usuario"]);
-                return cuenta == null ? "" : string.Join(" ", f["usuario"], cuenta.money, cuenta.wins, cuenta.loses, cuenta.likes);
+                return cuenta == null || cuenta.password != f["password"] ? "" : string.Join(" ", f["usuario"], cuenta.money, cuenta.wins, cuenta.loses, cuenta.likes);
             case "CrearBatalla.php":
                 batallas.Add(new Batalla { id = batallas.Count + 1, creador = nombre, ultimo = nombre, skill = int.Parse(f["skill"]), fecha = Plazo() });
                 return "Batalla creada";
