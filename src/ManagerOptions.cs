@@ -132,7 +132,7 @@ public class ManagerOptions : MonoBehaviour
         Botones[4].GetComponent<UIButton>().enabled = false;
         Botones[4].GetComponent<UIButton>().defaultColor = Botones[4].GetComponent<UIButton>().disabledColor;
         Botones[5].GetComponent<UIButton>().enabled = false;
-        Botones[5].GetComponent<UIButton>().defaultColor = Botones[4].GetComponent<UIButton>().disabledColor;
+        Botones[5].GetComponent<UIButton>().defaultColor = Botones[5].GetComponent<UIButton>().disabledColor;
     }
 
     public void ShowOptions()
