@@ -603,7 +603,7 @@ public class Manager : MonoBehaviour
         tiempoBatallaRealLabel.text = "Enviando respuesta,aguarde...";
         beatPlaying.Stop();
         this.GetComponent<AudioSource>().Stop();
-        Microphone.End("Built-in Microphone");
+        Microphone.End(null);
         AudioClip newClip = SavWav.TrimSilence(GetComponent<ManagerBatalla>().MicrophoneAudio.clip, 0);
         var recordBytes = SavWav.SaveBatalla(newClip);
         WWWForm form = new WWWForm();

@@ -85,7 +85,7 @@ public class ManagerBatalla : MonoBehaviour
             yield return www2;
 
             GetComponent<Manager>().idBatallando = int.Parse(seleccionado.Split(' ')[0]);
-            MicrophoneAudio.clip = Microphone.Start("Built-in Microphone", true, 120, 8000);
+            MicrophoneAudio.clip = Microphone.Start(null, true, 120, 8000);
             GetComponent<Manager>().SelectBatallaBeat(ranBeat);
 
             batallaPanel.gameObject.SetActive(true);

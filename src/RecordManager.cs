@@ -42,7 +42,7 @@ public class RecordManager : MonoBehaviour
             {
                 lengthActualRecord = 0;
                 recording = true;
-                aud.clip = Microphone.Start("Built-in Microphone", true, 600, 8000);
+                aud.clip = Microphone.Start(null, true, 600, 8000);
                 RecButton.transform.GetChild(0).gameObject.SetActive(false); ;
                 RecButton.transform.GetChild(1).gameObject.SetActive(true); ;
             }
@@ -60,7 +60,7 @@ public class RecordManager : MonoBehaviour
 
                 RecButton.transform.GetChild(0).gameObject.SetActive(true);
                 RecButton.transform.GetChild(1).gameObject.SetActive(false);
-                Microphone.End("Built-in Microphone");
+                Microphone.End(null);
                 AudioClip cortado = SavWav.TrimSilence(aud.clip, 0);
                 aud.clip = cortado;
                 aud.Play();

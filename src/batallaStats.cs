@@ -55,7 +55,7 @@ public class batallaStats : MonoBehaviour
         if (estado == 1 && ultimoEnResponder != Player.nombre)
         {
             manager.idBatallando = int.Parse(name);
-            managerBatalla.MicrophoneAudio.clip = Microphone.Start("Built-in Microphone", true, 120, 8000);
+            managerBatalla.MicrophoneAudio.clip = Microphone.Start(null, true, 120, 8000);
             managerBatalla.ContinuarBatalla(beat, turno, record1, record2, record3, record4, nombreCliente, nombreServer);
         }
         else if (estado == 2 || estado == 3)

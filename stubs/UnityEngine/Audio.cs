@@ -118,6 +118,7 @@ namespace UnityEngine
 
     // The microphone device: the clip fills as game time passes with the samples of the WAV file that
     // RAP_MICROPHONE names (its first channel), and with silence past its end or where it is unset.
+    // The machine has one device, the default, which a null name reaches; another name starts none.
     public static class Microphone
     {
         internal class Recording
@@ -133,21 +134,26 @@ namespace UnityEngine
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
+            if (deviceName != null)
+            {
+                Debug.Log("Microphone: no device named " + deviceName);
+                return null;
+            }
             string file = Environment.GetEnvironmentVariable("RAP_MICROPHONE");
             Recording recording = new Recording
             {
-                clip = AudioClip.Create(deviceName, lengthSec * frequency, 1, frequency, false),
+                clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false),
                 input = file != null ? AudioClip.FromWav(File.ReadAllBytes(file)) : AudioClip.Create("silence", 0, 1, frequency, false),
                 startedAt = Time.time,
                 loop = loop
             };
-            recordings[deviceName] = recording;
+            recordings[""] = recording;
             return recording.clip;
         }
 
         public static void End(string deviceName)
         {
-            recordings.Remove(deviceName);
+            recordings.Remove(deviceName ?? "");
         }
 
         internal static void Advance()
