@@ -467,10 +467,15 @@ public class Manager : MonoBehaviour
 
     public void HideXSecondConfig(UIInput tiempo)
     {
-        if (float.Parse(tiempo.value) > 10)
+        float segundos;
+        if (!float.TryParse(tiempo.value, out segundos))
+        {
+            segundos = 10;
+        }
+        if (segundos > 10)
         {
             xSecondsChange.GetComponentInChildren<UILabel>().text = tiempo.value;
-            timeForXsecondsReset = float.Parse(tiempo.value);
+            timeForXsecondsReset = segundos;
         }
         else if (tiempo.value == "0")
         {
@@ -482,7 +487,7 @@ public class Manager : MonoBehaviour
             xSecondsChange.GetComponentInChildren<UILabel>().text = "10";
             timeForXsecondsReset = 10;
         }
-        xSeconds = float.Parse(tiempo.value) - 5;
+        xSeconds = segundos - 5;
         TweenxSecondConfig.PlayReverse();
     }
 

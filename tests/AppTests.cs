@@ -104,6 +104,9 @@ public class AppTests : SceneTest
         Assert.Single(spoken());
         Do("click XSegundos", "type XSecondInput 12", "click AceptarXSegundos", "click None");
         Assert.Contains("XSegundosLabel: 0\n", Show());
+        Do("click XSegundos", "type XSecondInput diez", "click AceptarXSegundos");
+        Assert.Contains("XSegundosLabel: 10\n", Show());
+        Assert.StartsWith("Nothing to click", Do("click AceptarXSegundos"));
     }
 
     [Fact]
