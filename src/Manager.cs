@@ -618,7 +618,7 @@ public class Manager : MonoBehaviour
         WWW www = new WWW("http://battles.example/FreestyleRap/subirAudioBatalla.php", form);
         yield return www;
         Debug.Log(www.text);
-        tiempoBatallaRealLabel.text = "Respuesta enviada";
+        tiempoBatallaRealLabel.text = www.error == null ? "Respuesta enviada" : "Error al enviar la respuesta";
     }
     public void ComprarApp()
     {

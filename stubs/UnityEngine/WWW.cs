@@ -36,12 +36,16 @@ namespace UnityEngine
             {
                 HttpResponseMessage response = form == null ? client.GetAsync(url).Result : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
                 bytes = response.Content.ReadAsByteArrayAsync().Result;
+                error = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
             }
             catch (Exception e)
             {
-                Debug.Log("WWW " + url + ": " + e.GetBaseException().Message);
+                error = e.GetBaseException().Message;
+                Debug.Log("WWW " + url + ": " + error);
             }
         }
+
+        public string error { get; private set; }
 
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
