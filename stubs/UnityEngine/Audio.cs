@@ -130,7 +130,7 @@ namespace UnityEngine
             public bool loop;
         }
 
-        internal static readonly Dictionary<string, Recording> recordings = new Dictionary<string, Recording>();
+        internal static Recording recording;
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
@@ -140,31 +140,32 @@ namespace UnityEngine
                 return null;
             }
             string file = Environment.GetEnvironmentVariable("RAP_MICROPHONE");
-            Recording recording = new Recording
+            recording = new Recording
             {
                 clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false),
                 input = file != null ? AudioClip.FromWav(File.ReadAllBytes(file)) : AudioClip.Create("silence", 0, 1, frequency, false),
                 startedAt = Time.time,
                 loop = loop
             };
-            recordings[""] = recording;
             return recording.clip;
         }
 
         public static void End(string deviceName)
         {
-            recordings.Remove(deviceName ?? "");
+            recording = null;
         }
 
         internal static void Advance()
         {
-            foreach (Recording r in recordings.Values)
+            Recording r = recording;
+            if (r == null)
             {
-                int target = (int)((Time.time - r.startedAt) * r.clip.frequency);
-                for (target = r.loop ? target : Math.Min(target, r.clip.samples); r.written < target; r.written++)
-                {
-                    r.clip.data[r.written % r.clip.samples] = r.written < r.input.samples ? r.input.data[r.written * r.input.channels] : 0;
-                }
+                return;
+            }
+            int target = (int)((Time.time - r.startedAt) * r.clip.frequency);
+            for (target = r.loop ? target : Math.Min(target, r.clip.samples); r.written < target; r.written++)
+            {
+                r.clip.data[r.written % r.clip.samples] = r.written < r.input.samples ? r.input.data[r.written * r.input.channels] : 0;
             }
         }
     }

@@ -32,7 +32,7 @@ namespace UnityEngine
         {
             objects.Clear();
             routines.Clear();
-            Microphone.recordings.Clear();
+            Microphone.recording = null;
             quit = false;
         }
 
