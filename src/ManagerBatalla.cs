@@ -21,8 +21,6 @@ public class ManagerBatalla : MonoBehaviour
     public UILabel Batallador1;
     public UILabel Batallador2;
 
-    static Dictionary<string, int> bm;
-
     void Start()
     {
         batallaPanel.gameObject.SetActive(false);
