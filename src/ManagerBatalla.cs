@@ -258,7 +258,7 @@ public class ManagerBatalla : MonoBehaviour
                     else
                     {
                         myNewBattle.GetComponent<UISprite>().color = Color.yellow;
-                        myNewBattle.GetComponent<UIButton>().enabled = false; ;
+                        myNewBattle.GetComponent<UIButton>().enabled = false;
                         myNewBattle.transform.GetChild(0).GetComponent<UILabel>().text = "Su turno:" + result[i].Split(' ')[0] + " vs " + result[i].Split(' ')[1];
                     }
                     break;

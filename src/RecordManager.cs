@@ -43,8 +43,8 @@ public class RecordManager : MonoBehaviour
                 lengthActualRecord = 0;
                 recording = true;
                 aud.clip = Microphone.Start(null, true, 600, 8000);
-                RecButton.transform.GetChild(0).gameObject.SetActive(false); ;
-                RecButton.transform.GetChild(1).gameObject.SetActive(true); ;
+                RecButton.transform.GetChild(0).gameObject.SetActive(false);
+                RecButton.transform.GetChild(1).gameObject.SetActive(true);
             }
             else
             {
