@@ -429,11 +429,11 @@ public class Manager : MonoBehaviour
             string seconds = Mathf.Floor(beatPlaying.time % 60).ToString("00");
 
             float AudioTimeLength = beatPlaying.clip.length;
-            string minutesLenth = Mathf.Floor(AudioTimeLength / 60).ToString("00");
+            string minutesLength = Mathf.Floor(AudioTimeLength / 60).ToString("00");
             string secondsLength = Mathf.Floor(AudioTimeLength % 60).ToString("00");
 
             //mostrar el tiempo  del audio
-            BeatTime.text = minutes + ":" + seconds + " / " + minutesLenth + ":" + secondsLength;
+            BeatTime.text = minutes + ":" + seconds + " / " + minutesLength + ":" + secondsLength;
 
         }
     }

@@ -105,9 +105,9 @@ public class ManagerBatalla : MonoBehaviour
         yield return www;
     }
 
-    public IEnumerator TerminarBatalla(int idBatlla)
+    public IEnumerator TerminarBatalla(int idBatalla)
     {
-        WWW www = new WWW("http://freestyle-battles.example/FreestyleRap/TerminarBatalla.php?idBatalla=" + idBatlla);
+        WWW www = new WWW("http://freestyle-battles.example/FreestyleRap/TerminarBatalla.php?idBatalla=" + idBatalla);
         yield return www;
     }
 
