@@ -77,7 +77,7 @@ public class GameServer
         switch (page)
         {
             case "getAccounts.php":
-                return string.Concat(cuentas.Where(c => c.Key == f["usuario"] && c.Value.password == f["password"]).Select(c => c.Key + " " + c.Value.password + "~"));
+                return Filas(cuentas.Where(c => c.Key == f["usuario"] && c.Value.password == f["password"]).Select(c => c.Key + " " + c.Value.password));
             case "Register.php":
                 if (cuentas.ContainsKey(f["usuario"]))
                 {
